@@ -43,7 +43,7 @@ public abstract class Consumable
 
     public float GetRechargeTimeLeft()
     {
-        return 0;
+        return Mathf.Max(0, _cooldown - (Time.time - _lastConsumeTime));
     }
 
     public float GetRechargeProgress()

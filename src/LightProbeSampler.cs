@@ -23,6 +23,7 @@ public class LightProbeSampler {
     static Vector3 _x2 = Vector3.zero;
     static Vector3 _x3 = Vector3.zero;
 
+    static Vector4 _vN = Vector4.zero;
     static Vector4 _vB = Vector4.zero;
     static float _vC = 0;
 
@@ -102,10 +103,12 @@ public class LightProbeSampler {
         _x2 = Vector3.zero;
         _x3 = Vector3.zero;
         
-        //linear
-        _x1.x = Vector3.Dot(SHAr, normal);
-        _x1.y = Vector3.Dot(SHAg, normal);
-        _x1.z = Vector3.Dot(SHAb, normal);
+        //linear, with w = 1 for the constant term
+        _vN = normal;
+        _vN.w = 1f;
+        _x1.x = Vector4.Dot(SHAr, _vN);
+        _x1.y = Vector4.Dot(SHAg, _vN);
+        _x1.z = Vector4.Dot(SHAb, _vN);
         
         _vB.x = normal.x * normal.y;
         _vB.y = normal.y * normal.z;
@@ -114,9 +117,9 @@ public class LightProbeSampler {
         
         //square
         
-        _x2.x = Vector3.Dot(SHBr, _vB);
-        _x2.y = Vector3.Dot(SHBg, _vB);
-        _x2.z = Vector3.Dot(SHBb, _vB);
+        _x2.x = Vector4.Dot(SHBr, _vB);
+        _x2.y = Vector4.Dot(SHBg, _vB);
+        _x2.z = Vector4.Dot(SHBb, _vB);
         
         //const
         

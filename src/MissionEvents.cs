@@ -76,27 +76,27 @@ public class MissionEvents
 
 public class EventData
 {
-    [XmlAttribute("id")] public string id { get; private set; }
-    [XmlAttribute("missionsClass")] public string missionsClass { get; private set; }
-    [XmlAttribute("startDateUtc")] public DateTime startDateUtc { get; private set; }
-    [XmlAttribute("finishDateUtc")] public DateTime finishDateUtc { get; private set; }
-    [XmlAttribute("startAfterMission")] public string startAfterMission { get; private set; }
-    [XmlAttribute("logoImage")] public string logoImage { get; private set; }
+    [XmlAttribute("id")] public string id { get; set; }
+    [XmlAttribute("missionsClass")] public string missionsClass { get; set; }
+    [XmlAttribute("startDateUtc")] public DateTime startDateUtc { get; set; }
+    [XmlAttribute("finishDateUtc")] public DateTime finishDateUtc { get; set; }
+    [XmlAttribute("startAfterMission")] public string startAfterMission { get; set; }
+    [XmlAttribute("logoImage")] public string logoImage { get; set; }
 
     [XmlAttribute("rewardValue")]
-    public int rewardValue { get; private set; }
+    public int rewardValue { get; set; }
     
     [XmlAttribute("rewardCurrency")]
-    public string rewardCurrency { get; private set; }
+    public string rewardCurrency { get; set; }
 
     [XmlAttribute("missionsToCompleteForReward")]
-    public int missionsToCompleteForReward { get; private set; }
+    public int missionsToCompleteForReward { get; set; }
 
     [XmlAttribute("name")]
-    public string name { get; private set; }
+    public string name { get; set; }
 
     [XmlAttribute("description")]
-    public string description { get; private set; }
+    public string description { get; set; }
 
     public Texture logoImageTexture
     {
@@ -161,6 +161,7 @@ public class EventData
 
     public TimeSpan timeTillStart => Util.IsServerTimeAvailable() ? startDateUtc - Util.ReliableUtcNow : TimeSpan.Zero;
 
+    [XmlIgnore]
     public bool wasRewarded
     {
         get

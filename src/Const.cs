@@ -1,0 +1,5 @@
+public static class Const
+{
+    public const int LayerRagdoll = 9;
+    public const int LayerDynamic = 10;
+}

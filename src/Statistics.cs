@@ -1,0 +1,9 @@
+public class Statistics
+{
+    public class MissionStatistics
+    {
+        public int weakSpotHits;
+    }
+
+    public MissionStatistics missionStatistics = new MissionStatistics();
+}

@@ -1,0 +1,9 @@
+public class UIAnchorCustom
+{
+    public enum Side
+    {
+        Top,
+        Center,
+        Bottom,
+    }
+}
