@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -21,5 +22,94 @@ public class BootTests : GameTest
         Assert.Equal(new[] { "ChickenCannon", "ChickenMachinegun" }, data.customModifiers["heavy"].Keys.OrderBy(k => k));
         Assert.IsType<LauncherData>(data.weapons["ChickenRocketLauncher"]);
         Assert.Equal(2, data.missionEvents.list.Count);
+    }
+}
+
+public class UpgradeAndSaveTests : GameTest
+{
+    static UpgradeTreeData.NodeData Node(string tree, string id)
+    {
+        return Singleton.data.upgradeTrees[tree].GetAllNodes().First(n => n.id == id);
+    }
+
+    [Fact]
+    public void CompletingAnUpgradeRefreshesThatEntityAlone()
+    {
+        Boot();
+        var raised = new System.Collections.Generic.List<string>();
+        Singleton.events.onUpgradeCompleted += (entity, node) => raised.Add(entity + "/" + node.id);
+        var upgrades = Singleton.playerInfo.upgrades;
+        upgrades.completed.Add("recruit/recruit_field_1");
+
+        upgrades.CompleteUpgrade("ChickenCannon", Node("ChickenCannon", "cannon_1"));
+
+        Assert.Equal(new[] { "ChickenCannon/cannon_1" }, raised);
+        Assert.Equal(70f, Singleton.data.weapons["ChickenCannon"].damage);
+        Assert.Equal(200f, Singleton.data.costumes["recruit"].defenseFieldHP);
+        Singleton.data.RefreshUpgrades("recruit");
+        Assert.Equal(250f, Singleton.data.costumes["recruit"].defenseFieldHP);
+    }
+
+    [Fact]
+    public void StatsSummarySumsCompletedNodesAndSuitUnlockEquipsTheCostume()
+    {
+        Boot();
+        var upgrades = Singleton.playerInfo.upgrades;
+        upgrades.CompleteUpgrade(Data.StatsEntityId, Node("stats", "health_1"));
+        upgrades.CompleteUpgrade(Data.StatsEntityId, Node("stats", "health_2"));
+        upgrades.CompleteUpgrade(Data.StatsEntityId, Node("stats", "tap_1"));
+        var sum = Singleton.data.statsUpgradeSumNode;
+        Assert.Equal((125f, 2, -10f), (sum.playerHealth, sum.pointShootingTaps, sum.pointShootingCooldown));
+        Assert.Equal((2, 2), (Singleton.data.healthUpgradesCompleted, Singleton.data.healthUpgradesTotal));
+        Assert.Equal("recruit", Singleton.playerInfo.costumes.GetEquippedCostumeData().id);
+
+        upgrades.CompleteUpgrade(Data.StatsEntityId, Node("stats", "suit_1"));
+        Assert.Equal("vanguard", Singleton.playerInfo.costumes.GetEquippedCostumeData().id);
+    }
+
+    [Fact]
+    public void TryReloadOnlyWhenRecommended()
+    {
+        Boot();
+        var data = Singleton.data;
+        var weapons = data.weapons;
+        Singleton.playerInfo.costumes.equipped = "retired";
+        data.TryReload();
+        Assert.Same(weapons, data.weapons);
+        Assert.Equal("retired", Singleton.playerInfo.costumes.equipped);
+
+        data.reloadRecommended = true;
+        data.TryReload();
+        Assert.NotSame(weapons, data.weapons);
+        Assert.Null(Singleton.playerInfo.costumes.equipped);
+        Assert.False(data.reloadRecommended);
+    }
+
+    [Fact]
+    public void WhatThePlayerEarnedAndEquippedIsThereAfterANewStart()
+    {
+        Boot();
+        Singleton.playerInfo.stats.EarnMoney("hard", 40, "Test", "item", "source");
+        Singleton.playerInfo.stats.EarnRP(7, "Test", "item");
+        Singleton.shopData.GetCostumeShopItemBySuitUnlockLevel(1).Equip();
+        var folder = PlayerPrefs.folder;
+
+        Engine.Reset();
+        PlayerPrefs.folder = folder;
+        Boot();
+        Assert.Equal((40, 7, "vanguard"), (Singleton.playerInfo.stats.money["hard"], Singleton.playerInfo.stats.rp, Singleton.playerInfo.costumes.equipped));
+    }
+
+    [Theory]
+    [InlineData("Missions_All.tsv", "id\tmissionClass\ttier\ne1\tevent\t1\n")]
+    [InlineData("Upgrades_Stats.tsv", "id\ttreeId\ttype\n")]
+    public void DataWithoutAStoryMissionOrAStatsTreeThrows(string file, string content)
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        foreach (var f in Directory.GetFiles(Resources.folder))
+            File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
+        File.WriteAllText(Path.Combine(folder, file), content);
+        Resources.folder = folder;
+        Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => Boot());
     }
 }
