@@ -105,11 +105,7 @@ public class UpgradeAndSaveTests : GameTest
     [InlineData("Upgrades_Stats.tsv", "id\ttreeId\ttype\n")]
     public void DataWithoutAStoryMissionOrAStatsTreeThrows(string file, string content)
     {
-        var folder = Directory.CreateTempSubdirectory().FullName;
-        foreach (var f in Directory.GetFiles(Resources.folder))
-            File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
-        File.WriteAllText(Path.Combine(folder, file), content);
-        Resources.folder = folder;
+        File.WriteAllText(Path.Combine(CopyResources(), file), content);
         Assert.Throws<System.Collections.Generic.KeyNotFoundException>(() => Boot());
     }
 }

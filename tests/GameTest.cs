@@ -29,6 +29,39 @@ public abstract class GameTest : IDisposable
         return new GameObject("Boot").AddComponent<Singleton>();
     }
 
+    /// <summary>A copy of the Resources folder to change, with the given files added blank.</summary>
+    protected static string CopyResources(params string[] blankFiles)
+    {
+        var folder = Directory.CreateTempSubdirectory().FullName;
+        foreach (var f in Directory.GetFiles(Resources.folder))
+            File.Copy(f, Path.Combine(folder, Path.GetFileName(f)));
+        foreach (var f in blankFiles)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(folder, f)));
+            File.WriteAllText(Path.Combine(folder, f), "");
+        }
+        return Resources.folder = folder;
+    }
+
+    /// <summary>Boots, then loads the mission scene, the player wearing the costume, and runs its first frame.</summary>
+    protected static Player StartMission(string costume = "recruit")
+    {
+        Boot();
+        Singleton.playerInfo.costumes.Equip(costume);
+        var player = MissionScene.Load();
+        Engine.Step();
+        return player;
+    }
+
+    /// <summary>A plain enemy of the mission at a point.</summary>
+    protected static Human Grunt(Vector3 position)
+    {
+        var grunt = Util.MoveTo(new GameObject("Grunt"), position).AddComponent<Human>();
+        grunt.health = grunt.healthTotal = 1000;
+        Scene.Hive.enemies.Add(grunt);
+        return grunt;
+    }
+
     public void Dispose()
     {
         Engine.Reset();
