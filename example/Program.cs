@@ -19,7 +19,8 @@ class Program
         for (int second = 1; second <= 40; second++)
         {
             Engine.Run(1f);
-            Debug.Log(string.Format("{0,2} s  boss: {1,-10} at {2}  player health: {3}", second, chicken.state.GetType().Name, chicken.transform.position, player.health));
+            var with = chicken.IsShootingWithMachinegun() ? "machinegun" : chicken.IsShootingWithCannon() ? "cannon" : chicken.IsShootingWithRockets() ? "rockets" : "";
+            Debug.Log(string.Format("{0,2} s  boss: {1,-10}{2,-11} at {3}  player health: {4}", second, chicken.state.GetType().Name, with, chicken.transform.position, player.health));
         }
     }
 }
