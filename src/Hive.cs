@@ -29,11 +29,11 @@ public class Hive : MonoBehaviour
     }
 
     /// <summary>
-    /// Enemies fight the player; the player and its drones, the nearest alive enemy.
+    /// Enemies fight the player; the player's drones, the nearest alive enemy.
     /// </summary>
     public static Character GetTarget(Character character)
     {
-        if (!(character is Drone || character is Player))
+        if (!(character is Drone))
             return Scene.Player;
         return Scene.Hive.enemies.Where(e => e && e.IsAlive())
             .OrderBy(e => Vector3.Distance(e.transform.position, character.transform.position)).FirstOrDefault();

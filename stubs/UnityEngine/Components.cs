@@ -37,10 +37,7 @@ namespace UnityEngine
         public float mass = 1f;
         public Vector3 velocity;
     }
-    public class Collider : Component
-    {
-        public bool enabled = true;
-    }
+    public class Collider : Component { }
     public class BoxCollider : Collider { }
     public class SphereCollider : Collider { }
     public class CharacterController : Collider { }
