@@ -161,7 +161,7 @@ public class ConsumableTests : GameTest
         drone.Consume();
         var late = Scene.Hive.drones.Skip(2).Cast<Drone>().ToList();
         Assert.All(late, d => Assert.Equal(new Vector3(0, 2, -1.5f).ToString(), d.transform.position.ToString()));
-        Assert.All(late, d => Assert.Equal(1f, d.dpsFactor));
+        Assert.All(late, d => Assert.Equal((1f, Vector3.forward.ToString()), (d.dpsFactor, d.transform.forward.ToString())));
     }
 
     [Fact]
