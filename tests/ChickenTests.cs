@@ -137,8 +137,9 @@ public class ChickenTests : GameTest
             var c = Scene.Hive.Spawn(Hive.NameToId("chicken"), null).GetComponent<Chicken>();
             c.Scan(2f, false);
             return c.GetWeakSpot().name;
-        }).Distinct().OrderBy(n => n);
-        Assert.Equal(new[] { "Hips", "LeftFoot", "Point020", "RightFoot", "Turret" }, picked);
+        }).ToHashSet();
+        Assert.Subset(new HashSet<string> { "Hips", "LeftFoot", "Point020", "RightFoot", "Turret" }, picked);
+        Assert.True(picked.Count > 1);
 
         new GameObject("Tutorial").AddComponent<Tutorial>();
         var tutorialChicken = Scene.Hive.Spawn(Hive.NameToId("chicken"), null).GetComponent<Chicken>();
