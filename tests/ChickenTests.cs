@@ -234,9 +234,4 @@ public class GrenadeBeaconTests : GameTest
         Engine.Step();
         Assert.False(waiting);
     }
-
-    static Consumable Get(Player player, string id)
-    {
-        return player.consumables.First(c => c.id == id);
-    }
 }

@@ -5,11 +5,6 @@ using Xunit;
 
 public class ConsumableTests : GameTest
 {
-    static Consumable Get(Player player, string id)
-    {
-        return player.consumables.First(c => c.id == id);
-    }
-
     static void Stock(string id, int count)
     {
         Singleton.playerInfo.consumables.SetConsumableCount(id, count);
@@ -157,7 +152,7 @@ public class ConsumableTests : GameTest
         Assert.Equal(2, drone.count);
 
         Engine.Run(10f);
-        Object.DestroyImmediate(GameObject_("PlayerDroneSpawn"));
+        Object.DestroyImmediate(Object.FindObjectsOfType<Transform>().First(t => t.name == "PlayerDroneSpawn").gameObject);
         drone.Consume();
         var late = Scene.Hive.drones.Skip(2).Cast<Drone>().ToList();
         Assert.All(late, d => Assert.Equal(new Vector3(0, 2, -1.5f).ToString(), d.transform.position.ToString()));
@@ -173,11 +168,6 @@ public class ConsumableTests : GameTest
         var drones = Scene.Hive.drones.Cast<Drone>().ToList();
         Assert.Equal(2, drones.Count);
         Assert.All(drones, d => Assert.Equal((1.25f, true), (d.dpsFactor, d.useSecondaryWeapon)));
-    }
-
-    static GameObject GameObject_(string name)
-    {
-        return Object.FindObjectsOfType<Transform>().First(t => t.name == name).gameObject;
     }
 
     [Fact]

@@ -53,6 +53,11 @@ public abstract class GameTest : IDisposable
         return player;
     }
 
+    protected static Consumable Get(Player player, string id)
+    {
+        return player.consumables.Find(c => c.id == id);
+    }
+
     /// <summary>A plain enemy of the mission at a point.</summary>
     protected static Human Grunt(Vector3 position)
     {

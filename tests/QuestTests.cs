@@ -34,7 +34,7 @@ public class QuestTests : GameTest
         Assert.Equal(0, PlayGameServices.EventCount("event_enemies_defeated_with_focus_mode"));
         var second = Grunt(new Vector3(0, 0, 10));
         second.health = 150;
-        player.consumables.First(c => c.id == "pointShooting").Consume();
+        Get(player, "pointShooting").Consume();
         Assert.True(Quests.PointShootingActive);
         Singleton.nui.hud.Tap(second, second.Center());
         Assert.Equal(1, PlayGameServices.EventCount("event_enemies_defeated_with_focus_mode"));
