@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Aiming lasers: a renderer at a barrel, shown while aiming, pointing at a spot.
+/// Aiming lasers: a renderer at a barrel, shown while aiming.
 /// </summary>
 public static class Visual
 {
@@ -10,8 +10,6 @@ public static class Visual
         public Transform barrel;
         public Renderer renderer;
         public bool alwaysVisible;
-        public Vector3 to;
-        public float progress;
     }
 
     public static Laser CreateLaser(GameObject go, Color color, bool alwaysVisible = false)
@@ -25,7 +23,5 @@ public static class Visual
     public static void UpdateLaser(Laser laser, bool visible, float progress, Vector3 to)
     {
         laser.renderer.enabled = visible || laser.alwaysVisible;
-        laser.progress = progress;
-        laser.to = to;
     }
 }
