@@ -111,6 +111,8 @@ public class Character : MonoBehaviourExt
 
     bool _scanned;
     float _disappearanceTime;
+    float _shotDamage;
+    CharState _shootingState;
     int _baseLayerState;
 
     public FullState state
@@ -278,13 +280,29 @@ public class Character : MonoBehaviourExt
     }
 
     /// <summary>
-    /// Fires the given weapons this frame, planning the damage they are to deal.
+    /// Fires the given weapons this frame, planning the damage their hits in this state add up to.
     /// </summary>
     protected void PlanShooting(float neededDamage, float minNeededDamage, Weapon[] weapons)
     {
         plannedDamage = Mathf.Max(neededDamage, minNeededDamage);
+        if (_shootingState != state)
+        {
+            _shootingState = state;
+            _shotDamage = 0;
+        }
         foreach (var weapon in weapons)
-            weapon.Fire();
+            weapon.Fire(this);
+    }
+
+    /// <summary>
+    /// Whether a planned hit lands: only while the state's hits stay within plannedDamage.
+    /// </summary>
+    public bool TakePlannedHit(float damage)
+    {
+        if (_shotDamage + damage > plannedDamage)
+            return false;
+        _shotDamage += damage;
+        return true;
     }
 
     /// <summary>

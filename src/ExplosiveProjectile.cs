@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// A grenade or rocket: Action explodes it, with full damage within ActionInnerRadius, falling off
-/// to nothing ActionRadius further out.
+/// to nothing ActionRadius further out. It goes off by itself timeout seconds after it started.
 /// </summary>
 public class ExplosiveProjectile : MonoBehaviour
 {
@@ -11,6 +11,18 @@ public class ExplosiveProjectile : MonoBehaviour
     public float ActionInnerRadius = 1f;
     public float ActionRadius = 3f;
     public int NumCollisions;
+    float _startTime;
+
+    void Start()
+    {
+        _startTime = Time.time;
+    }
+
+    void Update()
+    {
+        if (Time.time - _startTime >= timeout)
+            Action();
+    }
 
     public void Action()
     {

@@ -1,6 +1,6 @@
 /// <summary>
 /// A rocket launcher: each time it is fired it launches a salvo of launches rockets, then waits
-/// until it is fired anew.
+/// until it is fired anew, with the data's launches again.
 /// </summary>
 public class Launcher : Weapon
 {
@@ -14,8 +14,11 @@ public class Launcher : Weapon
 
     protected override void Update()
     {
-        if (!IsShooting())
+        if (!IsShooting() && _launched > 0)
+        {
             _launched = 0;
+            launches = ((LauncherData)data).launches;
+        }
         base.Update();
     }
 

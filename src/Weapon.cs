@@ -9,6 +9,7 @@ public class Weapon : MonoBehaviour
     public float damageMod = 1f;
     protected IShooter owner;
     bool _firing;
+    Character _planner;
     float _lastShotTime = float.MinValue;
 
     public void SetOwner(IShooter shooter)
@@ -17,11 +18,12 @@ public class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires this frame.
+    /// Fires this frame, within the damage the planner planned.
     /// </summary>
-    public void Fire()
+    public void Fire(Character planner)
     {
         _firing = true;
+        _planner = planner;
     }
 
     public bool IsShooting()
@@ -43,7 +45,8 @@ public class Weapon : MonoBehaviour
     {
         owner.OnWeaponShot();
         var target = owner.ShootingToCharacter();
-        if (target)
-            target.Damage(data.damage * damageMod, new HitInfo { hitObject = target.gameObject, hitPoint = owner.ShootingTo() });
+        var damage = data.damage * damageMod;
+        if (target && _planner.TakePlannedHit(damage))
+            target.Damage(damage, new HitInfo { hitObject = target.gameObject, hitPoint = owner.ShootingTo() });
     }
 }

@@ -52,6 +52,25 @@ public class ChickenTests : GameTest
         return seen;
     }
 
+    /// <summary>The player's health lost over the chicken's next Shoot.</summary>
+    float NextShootDamage(Chicken chicken)
+    {
+        StepWhile(() => State(chicken) == "Shoot");
+        StepWhile(() => State(chicken) != "Shoot");
+        var health = _player.health;
+        StepWhile(() => State(chicken) == "Shoot");
+        return health - _player.health;
+    }
+
+    static void StepWhile(System.Func<bool> condition)
+    {
+        for (var frames = 0; condition(); frames++)
+        {
+            Assert.True(frames < 3000);
+            Engine.Step();
+        }
+    }
+
     [Fact]
     public void StartMountsWeaponsSleepsWakesWithLampsAndWalksToTheNearestPlace()
     {
@@ -106,6 +125,27 @@ public class ChickenTests : GameTest
         Engine.Step();
         Assert.Contains(Object.FindObjectsOfType<AudioSource>(), s => s.name == "ED290_step");
         Assert.True(Scene.Camera.shake > 0);
+    }
+
+    [Fact]
+    public void TheShootHitsAddUpToNoMoreThanThePerSecondParamPlans()
+    {
+        var chicken = Spawn(parameters: "chicken:1,0,0,3,120,400");
+        Engine.Step();
+        // 3 a second over the first window of 3 + 1 + 2 + 3 s plans 27: one machinegun hit of 20.
+        Assert.Equal(20f, NextShootDamage(chicken));
+        chicken.data.parameters = "chicken:1,0,0,300,120,400";
+        var damage = NextShootDamage(chicken);
+        // Every hit of at least 2.5 s of shots, at the 8 a second that 30 frames a second allow.
+        Assert.True(damage >= 20 * 8 * 2.5f && damage % 20 == 0);
+    }
+
+    [Fact]
+    public void EveryRocketSalvoFiresEightRocketsALauncherWorthParamFive()
+    {
+        var chicken = Spawn(parameters: "chicken:0,0,1,60,120,400");
+        Engine.Step();
+        Assert.Equal((800f, 800f), (NextShootDamage(chicken), NextShootDamage(chicken)));
     }
 
     [Fact]
@@ -194,19 +234,23 @@ public class GrenadeBeaconTests : GameTest
     }
 
     [Fact]
-    public void TheHiveGrenadesNearTheTargetAndStopsAwayOrWhenDestroyed()
+    public void TheHiveGrenadesNearTheTargetStopsAwayAndTheGrenadeGoesOffAtItsTimeout()
     {
-        StartMission();
-        var beacon = Throw(new Vector3(0, 0, 8), new Vector3(0, 0, 8.5f));
+        var player = StartMission();
+        var health = player.health;
+        var beacon = Throw(new Vector3(0, 0, 2), new Vector3(0, 0, 2.5f));
         Engine.Step();
         Assert.Equal(3f, Scene.Hive.grenades[beacon]);
         beacon.transform.position = new Vector3(0, 0, 20);
         Engine.Step();
         Assert.Empty(Scene.Hive.grenades);
-        beacon.transform.position = new Vector3(0, 0, 8);
-        Engine.Step();
-        Object.DestroyImmediate(beacon.gameObject);
+        beacon.transform.position = new Vector3(0, 0, 2);
+        Engine.Run(2.8f);
+        Assert.True(beacon && Scene.Hive.grenades.ContainsKey(beacon) && player.health == health);
+        Engine.Run(0.2f);
+        Assert.False(beacon);
         Assert.Empty(Scene.Hive.grenades);
+        Assert.True(player.health < health);
     }
 
     [Fact]
