@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using UnityEngine;
 
 /// <summary>
@@ -70,7 +71,8 @@ public class PlayerInfo
     public class MissionsInfo
     {
         public string currentEventId;
-        public string lastEventRewarded;
+        [JsonInclude]
+        string _lastEventRewarded;
         /// <summary>Times each mission was completed.</summary>
         public Dictionary<string, int> completed = new Dictionary<string, int>();
 
@@ -78,6 +80,20 @@ public class PlayerInfo
         {
             currentEventId = id;
             Singleton.playerInfo.Save();
+        }
+
+        /// <summary>
+        /// The event last rewarded; setting it saves.
+        /// </summary>
+        [JsonIgnore]
+        public string lastEventRewarded
+        {
+            get { return _lastEventRewarded; }
+            set
+            {
+                _lastEventRewarded = value;
+                Singleton.playerInfo.Save();
+            }
         }
 
         /// <summary>

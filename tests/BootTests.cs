@@ -92,11 +92,8 @@ public class UpgradeAndSaveTests : GameTest
         Singleton.playerInfo.stats.EarnMoney("hard", 40, "Test", "item", "source");
         Singleton.playerInfo.stats.EarnRP(7, "Test", "item");
         Singleton.shopData.GetCostumeShopItemBySuitUnlockLevel(1).Equip();
-        var folder = PlayerPrefs.folder;
 
-        Engine.Reset();
-        PlayerPrefs.folder = folder;
-        Boot();
+        Restart();
         Assert.Equal((40, 7, "vanguard"), (Singleton.playerInfo.stats.money["hard"], Singleton.playerInfo.stats.rp, Singleton.playerInfo.costumes.equipped));
     }
 

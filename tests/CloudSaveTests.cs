@@ -42,10 +42,11 @@ public class CloudSaveTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void AConflictAtTheStartOpensThePopupAndTheChoiceIsApplied(bool useCloud)
+    public void AConflictAtTheStartOpensThePopupAndTheChoiceIsAppliedAndKept(bool useCloud)
     {
         SeedCloud(5);
         Boot();
+        Engine.Run(1.1f);
         var popup = Singleton.nui.windowManager.FindActiveWindowOfType<ConflictPopup>();
         Assert.Equal(new[] { "Level 0, 0 RP", "Level 5, 0 RP" }, popup.GetComponentsInChildren<UIMainButton>().Select(b => b.label2.text));
         Assert.Contains("Which saved game do you want to keep?", Labels(popup));
@@ -58,7 +59,10 @@ public class CloudSaveTests : GameTest
         Assert.Equal(useCloud ? 5 : 0, PlayerInfo.Load().stats.level);
         Assert.Null(Singleton.nui.windowManager.FindActiveWindowOfType<ConflictPopup>());
         Assert.Null(PlayGameServices.GetSnapshotCoverImage(false));
-        Assert.Equal(useCloud, PlayGameServices.GetSnapshotCoverImage(true) != null);
+
+        Restart();
+        Assert.Equal(useCloud ? 5 : 0, Singleton.playerInfo.stats.level);
+        Assert.Null(Singleton.nui.windowManager.FindActiveWindowOfType<ConflictPopup>());
     }
 
     [Fact]

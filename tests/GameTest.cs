@@ -19,6 +19,11 @@ public abstract class GameTest : IDisposable
         GameServer.utcNow = null;
         AJavaTools.Properties.amazonBuild = false;
         Zenmetor.Plugins.ASocial.PlayGameServices.Reset();
+        ForgetWrappers();
+    }
+
+    static void ForgetWrappers()
+    {
         foreach (var type in new[] { typeof(GQuestWrapper), typeof(SnapshotWrapper) })
             type.GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
     }
@@ -27,6 +32,14 @@ public abstract class GameTest : IDisposable
     protected static Singleton Boot()
     {
         return new GameObject("Boot").AddComponent<Singleton>();
+    }
+
+    /// <summary>A new start on this device: the save and the services stay.</summary>
+    protected static Singleton Restart()
+    {
+        Engine.Reset();
+        ForgetWrappers();
+        return Boot();
     }
 
     /// <summary>A copy of the Resources folder to change, with the given files added blank.</summary>

@@ -66,24 +66,24 @@ public class MissionEventsTests : GameTest
     }
 
     [Fact]
-    public void RewardIsPaidOnceWhenEnoughMissionsAreDone()
+    public void RewardIsPaidOnceWhenEnoughMissionsAreDoneAndMarkedAcrossAStart()
     {
         Boot();
-        var money = Singleton.playerInfo.stats.money;
         At("2026-08-01", "m1");
         var spring = Events.list[0];
-        var summer = Events.list[1];
         spring.Reward();
         Assert.False(spring.wasRewarded);
 
         Missions.completed["e1"] = 1;
-        summer.Reward();
-        Assert.True(summer.wasRewarded);
-        Assert.False(money.ContainsKey("soft"));
+        Events.list[1].Reward();
+        Assert.False(Singleton.playerInfo.stats.money.ContainsKey("soft"));
+        Restart();
+        At("2026-08-01", "m1", "e1", "e2");
+        var summer = Events.list[1];
+        Assert.Equal((true, false), (summer.wasRewarded, summer.shouldBeRewarded));
 
-        Missions.completed["e2"] = 1;
-        spring.Reward();
-        spring.Reward();
-        Assert.Equal(100, money["hard"]);
+        Events.list[0].Reward();
+        Events.list[0].Reward();
+        Assert.Equal(100, Singleton.playerInfo.stats.money["hard"]);
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Play Games services plugin (not the service): events and quests, and saved-game
 // snapshots. Quests are the service's data: its caller registers them. A quest completes when its
 // event reaches the goal; its reward is claimed once the game confirms it. A snapshot loaded with
-// other local data than the cloud's is in conflict until it is resolved.
+// other local data than the cloud's is in conflict until it is resolved; a save sent meanwhile
+// goes to the local side.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,7 +96,11 @@ namespace Zenmetor.Plugins.ASocial
 
         public static void ShowQuestList() => shownUI = "list";
 
-        public static void SaveSnapshot(string data, Texture2D cover) => _cloud = new Snapshot { data = data, cover = cover };
+        public static void SaveSnapshot(string data, Texture2D cover)
+        {
+            var snapshot = new Snapshot { data = data, cover = cover };
+            if (_local != null) _local = snapshot; else _cloud = snapshot;
+        }
 
         /// <summary>The cloud's data; other local data puts the snapshot in conflict.</summary>
         public static string LoadSnapshot(string localData)
