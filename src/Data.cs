@@ -74,6 +74,8 @@ public class Data : MonoBehaviourExt
         overrides.Add(typeof(ConsumablesData), "consumables", override1);
         ConsumablesData configData = new ConsumablesData();
         ConfigsToData.LoadFromXml(ref configData, "Consumables.xml", overrides);
+        foreach (var consumable in configData.consumables)
+            consumable.Check();
         // ToDictionary throws if two consumables share an id.
         consumables = configData.consumables.ToDictionary(c => c.id, c => c);
     }

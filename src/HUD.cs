@@ -52,7 +52,8 @@ public class HUD : MonoBehaviour
     }
 
     /// <summary>
-    /// A tap on an enemy in focus mode: one of the taps, a player's shot at the focus modifier.
+    /// A tap on an enemy in focus mode: one of the taps, a player's shot at the focus modifier,
+    /// raised by the scan's damage modifier while it lasts.
     /// </summary>
     public void Tap(Character target, Vector3 point)
     {
@@ -60,7 +61,7 @@ public class HUD : MonoBehaviour
             return;
         taps--;
         var modifier = target.IsBoss() ? _tapBossDamageModifier : _tapDamageModifier;
-        target.Damage(Scene.Player.shotDamage * modifier, new HitInfo { hitObject = target.gameObject, hitPoint = point });
+        target.Damage(Scene.Player.shotDamage * (1 + damageModifier) * modifier, new HitInfo { hitObject = target.gameObject, hitPoint = point });
     }
 
     void Update()

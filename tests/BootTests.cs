@@ -97,6 +97,19 @@ public class UpgradeAndSaveTests : GameTest
         Assert.Equal((40, 7, "vanguard"), (Singleton.playerInfo.stats.money["hard"], Singleton.playerInfo.stats.rp, Singleton.playerInfo.costumes.equipped));
     }
 
+    [Fact]
+    public void AConsumableWhoseHudIconIsMissingIsReported()
+    {
+        var file = Path.Combine(CopyResources(), "Consumables.xml");
+        File.WriteAllText(file, File.ReadAllText(file).Replace("<armor id=\"armor\"", "<armor id=\"armor\" hudIconTexturePath=\"Icons/no_such_icon\""));
+        var stdout = System.Console.Out;
+        var log = new StringWriter();
+        System.Console.SetOut(log);
+        Boot();
+        System.Console.SetOut(stdout);
+        Assert.Contains("Missing resource: Icons/no_such_icon", log.ToString());
+    }
+
     [Theory]
     [InlineData("Missions_All.tsv", "id\tmissionClass\ttier\ne1\tevent\t1\n")]
     [InlineData("Upgrades_Stats.tsv", "id\ttreeId\ttype\n")]

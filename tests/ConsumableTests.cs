@@ -89,7 +89,7 @@ public class ConsumableTests : GameTest
     }
 
     [Fact]
-    public void ScanSlowsTimeAppliesModifiersAndScansTheEnemiesWithUpgrades()
+    public void ScanSlowsTimeRaisesShotsAndScansTheEnemiesWithUpgrades()
     {
         Boot();
         Singleton.playerInfo.upgrades.CompleteUpgrade(Data.StatsEntityId, Singleton.data.upgradeTrees["stats"].GetAllNodes().First(n => n.id == "scan_1"));
@@ -100,6 +100,9 @@ public class ConsumableTests : GameTest
         Get(player, "scan").Consume();
         Assert.Equal((0.4f, 0.3f, 0.4f), (Time.timeScale, hud.accuracyModifier, hud.damageModifier));
         Assert.True(grunt.IsScanned());
+        Get(player, "pointShooting").Consume();
+        hud.Tap(grunt, grunt.Center());
+        Assert.Equal(1000 - 100 * 2 * 1.4f, grunt.health);
         Engine.Run(3.5f);
         Assert.Equal(0.4f, Time.timeScale);
         Engine.Run(1f);
@@ -153,10 +156,13 @@ public class ConsumableTests : GameTest
 
         Engine.Run(10f);
         Object.DestroyImmediate(Object.FindObjectsOfType<Transform>().First(t => t.name == "PlayerDroneSpawn").gameObject);
+        player.transform.forward = Vector3.right;
+        Grunt(new Vector3(10, 0, 1));
         drone.Consume();
         var late = Scene.Hive.drones.Skip(2).Cast<Drone>().ToList();
-        Assert.All(late, d => Assert.Equal(new Vector3(0, 2, -1.5f).ToString(), d.transform.position.ToString()));
-        Assert.All(late, d => Assert.Equal((1f, Vector3.forward.ToString()), (d.dpsFactor, d.transform.forward.ToString())));
+        Assert.Equal(2, late.Count);
+        Assert.All(late, d => Assert.Equal(new Vector3(-2.5f, 2, 1).ToString(), d.transform.position.ToString()));
+        Assert.All(late, d => Assert.Equal((1f, Vector3.right.ToString()), (d.dpsFactor, d.transform.forward.ToString())));
     }
 
     [Fact]

@@ -5,13 +5,14 @@ using Zenmetor.VideoAds.Internal;
 
 public class EngineJobsTests : GameTest
 {
-    static float[] Probe(float[] constant, float[] linearX = null)
+    static float[] Probe(float[] constant, float[] linearX = null, float[] squareZX = null)
     {
         var c = new float[27];
         for (int ch = 0; ch < 3; ch++)
         {
             c[ch] = constant[ch];
             c[9 + ch] = linearX == null ? 0 : linearX[ch];
+            c[21 + ch] = squareZX == null ? 0 : squareZX[ch];
         }
         return c;
     }
@@ -31,9 +32,11 @@ public class EngineJobsTests : GameTest
         Assert.Equal(up.r, side.r, 4);
         Assert.Equal(up.b, side.b, 4);
 
-        LightmapSettings.lightProbes = new LightProbes { positions = new[] { Vector3.zero }, coefficients = Probe(new[] { 1f, 1f, 1f }, new[] { 0.5f, 0.5f, 0.5f }) };
+        var half = new[] { 0.5f, 0.5f, 0.5f };
+        LightmapSettings.lightProbes = new LightProbes { positions = new[] { Vector3.zero }, coefficients = Probe(new[] { 1f, 1f, 1f }, half, half) };
         LightProbeSampler.InterpolateSH(Vector3.zero, null);
         Assert.NotEqual(LightProbeSampler.ShadeSH(Vector3.right).r, LightProbeSampler.ShadeSH(-Vector3.right).r, 3);
+        Assert.NotEqual(LightProbeSampler.ShadeSH(new Vector3(1, 0, 1).normalized).r, LightProbeSampler.ShadeSH(new Vector3(1, 0, -1).normalized).r, 3);
     }
 
     [Fact]

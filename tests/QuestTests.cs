@@ -72,6 +72,7 @@ public class QuestTests : GameTest
 
         NUIWindow.Open<BaseHomeScreen>();
         Assert.Equal("Quest Complete", Popup().titleLabel.text);
+        Assert.Contains("10 Zenmetor Credits!", Popup().textLabel.text);
         Popup().GetComponentsInChildren<UIMainButton>().Single().SendMessage("OnClick");
         Engine.Step();
         Assert.Null(Popup());
