@@ -136,8 +136,8 @@ public class ChickenTests : GameTest
         Assert.Equal(20f, NextShootDamage(chicken));
         chicken.data.parameters = "chicken:1,0,0,300,120,400";
         var damage = NextShootDamage(chicken);
-        // Every hit of at least 2.5 s of shots, at the 8 a second that 30 frames a second allow.
-        Assert.True(damage >= 20 * 8 * 2.5f && damage % 20 == 0);
+        // Every hit of a Shoot of at least 2.5 s, at no fewer than 7.5 shots a second at 30 frames a second.
+        Assert.True(damage >= 20 * 18 && damage % 20 == 0);
     }
 
     [Fact]
