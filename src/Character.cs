@@ -111,7 +111,7 @@ public class Character : MonoBehaviourExt
 
     bool _scanned;
     float _disappearanceTime;
-    float _shotDamage;
+    float _plannedDamageDealt;
     CharState _shootingState;
     int _baseLayerState;
 
@@ -288,10 +288,10 @@ public class Character : MonoBehaviourExt
         if (_shootingState != state)
         {
             _shootingState = state;
-            _shotDamage = 0;
+            _plannedDamageDealt = 0;
         }
         foreach (var weapon in weapons)
-            weapon.Fire(this);
+            weapon.Fire();
     }
 
     /// <summary>
@@ -299,9 +299,9 @@ public class Character : MonoBehaviourExt
     /// </summary>
     public bool TakePlannedHit(float damage)
     {
-        if (_shotDamage + damage > plannedDamage)
+        if (_plannedDamageDealt + damage > plannedDamage)
             return false;
-        _shotDamage += damage;
+        _plannedDamageDealt += damage;
         return true;
     }
 

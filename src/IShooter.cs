@@ -10,4 +10,5 @@ public interface IShooter
     Transform GetMuzzle(Weapon weapon, int barrel);
     bool IsInCover();
     void OnWeaponShot();
+    bool TakePlannedHit(float damage);
 }

@@ -9,7 +9,6 @@ public class Weapon : MonoBehaviour
     public float damageMod = 1f;
     protected IShooter owner;
     bool _firing;
-    Character _planner;
     float _lastShotTime = float.MinValue;
 
     public void SetOwner(IShooter shooter)
@@ -18,12 +17,11 @@ public class Weapon : MonoBehaviour
     }
 
     /// <summary>
-    /// Fires this frame, within the damage the planner planned.
+    /// Fires this frame.
     /// </summary>
-    public void Fire(Character planner)
+    public void Fire()
     {
         _firing = true;
-        _planner = planner;
     }
 
     public bool IsShooting()
@@ -46,7 +44,7 @@ public class Weapon : MonoBehaviour
         owner.OnWeaponShot();
         var target = owner.ShootingToCharacter();
         var damage = data.damage * damageMod;
-        if (target && _planner.TakePlannedHit(damage))
+        if (target && owner.TakePlannedHit(damage))
             target.Damage(damage, new HitInfo { hitObject = target.gameObject, hitPoint = owner.ShootingTo() });
     }
 }
