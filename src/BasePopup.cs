@@ -26,9 +26,7 @@ public class BasePopup : NUIWindow
 
     protected T AttachPrefab<T>(string prefab, Transform parent) where T : Component
     {
-        var go = (GameObject)Instantiate(Resources.Load(prefab));
-        Util.SetParentAndReset(go.transform, parent);
-        return go.GetComponent<T>();
+        return Util.AttachInstantiated(parent.gameObject, prefab).GetComponent<T>();
     }
 
     protected T AttachElement<T>(string prefab, Transform parent) where T : Component
