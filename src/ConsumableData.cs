@@ -6,7 +6,7 @@ public abstract class ConsumableData : BaseData
     [XmlAttribute]
     public string id;
     [XmlAttribute]
-    public string consumeSound;
+    public string consumeSound = "";
     [XmlAttribute]
     public string hudIconTexturePath;
 

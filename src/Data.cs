@@ -46,7 +46,7 @@ public class Data : MonoBehaviourExt
     protected Dictionary<string, LevelData> levels;
 
     /// <summary>
-    /// -1 means "not summed yet"; maxXP fills it on first read and keeps that value afterwards.
+    /// -1 means "not summed yet"; maxXP fills it on first read and keeps that value until Reload.
     /// </summary>
     int _maxXP = -1;
 
@@ -128,6 +128,7 @@ public class Data : MonoBehaviourExt
         ConfigsToData.Load(ref waves, "Waves_Special", true);
         ConfigsToData.Load(ref boxes, "Boxes");
         ConfigsToData.Load(ref levels, "Levels");
+        _maxXP = -1;
         ConfigsToData.Load(ref bosses, "Bosses_Bosses");
         ConfigsToData.Load(ref bossDialogs, "Bosses_Dialogs");
         ConfigsToData.Load(ref ftbPacks, "FTBPacks");
@@ -369,6 +370,7 @@ public class Data : MonoBehaviourExt
 
         // Reset on every call, then summed over all stat nodes in the tree, completed or not.
         healthUpgradesTotalBonus = 0.0f;
+        suitBTNodesCount = 0;
         foreach (var node in tree.GetAllNodes())
         {
             if(node.GetUpgradeType() == UpgradeTreeData.UpgradeType.BreakThrough)

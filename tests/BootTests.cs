@@ -65,6 +65,7 @@ public class UpgradeAndSaveTests : GameTest
 
         upgrades.CompleteUpgrade(Data.StatsEntityId, Node("stats", "suit_1"));
         Assert.Equal("vanguard", Singleton.playerInfo.costumes.GetEquippedCostumeData().id);
+        Assert.Equal(50 + 75 + 999f, Singleton.data.healthTotalBonus);
     }
 
     [Fact]
