@@ -169,7 +169,7 @@ public class AppStateConflictPopup : BasePopup {
             Texture2D cloudTex = null;
             if( cloudTex == null) {
                 DestroyImmediate(cText);
-                UILabel cloudImageNotification = LocalImage.AddComponent<UILabel>();
+                UILabel cloudImageNotification = CloudImage.AddComponent<UILabel>();
                 cloudImageNotification = AttachLabel(34, 900);
                 cloudImageNotification.text = "No Image!";
                 SetZOrder(cloudImageNotification,-5);

@@ -133,13 +133,14 @@ public class Chicken: Character, IShooter
 				this._cannonLeft = w;
 		}
 
-		// Two mirrored glow points under Point021. EnableLamps toggles them: off after creating
-		// lasers, on after waking up, off on dying.
+		// Two mirrored glow points under Point021. EnableLamps toggles them: off once created, on
+		// after waking up, off on dying.
 		var glowL = Util.SetParent(new GameObject("LampGlowPos"), Util.FindChildInHierarchy(this, "Point021"));
 		Util.MoveToLocal(glowL, new Vector3(0.2f, -1f, 0.3f), Quaternion.Euler(90f, 0f, 0f));
 
 		var glowR = Util.SetParent(new GameObject("LampGlowPos"), Util.FindChildInHierarchy(this, "Point021"));
 		Util.MoveToLocal(glowR, new Vector3(-0.2f, -1f, 0.3f), Quaternion.Euler(90f, 0f, 0f));
+		this.EnableLamps(false);
 
 		// Starting sequence: 1 s asleep, 3 s waking, then open-ended Waiting.
 		this.states.Change(new Chicken.Sleeping { duration = 1.0f },
@@ -359,7 +360,7 @@ public class Chicken: Character, IShooter
 		{
 			// Places load lazily from the current mission task. While there is no task or no
 			// place, this retries every frame. The first walk goes to the nearest place.
-			if (this.places == null)
+			if (this.places == null || !this.places.Any())
 			{
 				if (Scene.Mission.GetCurrentTask() != null)
 					this.places = Scene.Mission.GetCurrentTask().GetComponentsInChildren<ChickenPlace>(true).ToList();

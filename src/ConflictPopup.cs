@@ -161,7 +161,7 @@ public class ConflictPopup : BasePopup
             if (image == null)
             {
                 DestroyImmediate(cText);
-                UILabel MissingSnapshot = LocalImage.AddComponent<UILabel>();
+                UILabel MissingSnapshot = CloudImage.AddComponent<UILabel>();
                 MissingSnapshot = AttachLabel(34, 900);
                 MissingSnapshot.text = "No Image!";
                 SetZOrder(MissingSnapshot, -5);

@@ -57,6 +57,7 @@ public class HumanHealer: MonoBehaviour
     {
         // Adds any remainder left by frame timing, still capped at max health.
         _ch.health = Mathf.Min(_ch.healthTotal, _ch.health + _toHeal);
+        _toHeal = 0;
 
         if (_effect != null)
         {
