@@ -16,8 +16,8 @@ public class AppStateConflictPopup : BasePopup {
     public GameObject CloudImage; //image to the right
     public GameObject extraMsg; // A text label for user to inform them of their options.
 
-    private UITexture lText;
-    private UITexture cText;
+    private UITexture localTexture;
+    private UITexture cloudTexture;
 
     private UIMainButton _localButton;
     private UIMainButton _cloudButton;
@@ -65,18 +65,18 @@ public class AppStateConflictPopup : BasePopup {
 
         // The x values of -400 and 400 match the button positions set in Init, which puts each
         // image above its button.
-        LocalImage.transform.localPosition = Vector3.zero + new Vector3(-400,100,-10);
-        CloudImage.transform.localPosition = Vector3.zero + new Vector3(400,100,-10);
+        LocalImage.transform.localPosition = new Vector3(-400,100,-10);
+        CloudImage.transform.localPosition = new Vector3(400,100,-10);
 
         Util.SetLayer(LocalImage, this.gameObject.layer);
         Util.SetLayer(CloudImage, this.gameObject.layer);
 
-        lText = LocalImage.AddComponent<UITexture>();  //UITexture Class
-        cText = CloudImage.AddComponent<UITexture>();
+        localTexture = LocalImage.AddComponent<UITexture>();  //UITexture Class
+        cloudTexture = CloudImage.AddComponent<UITexture>();
 
         // Shader.Find only finds shaders that are included in the build.
-        lText.material = new Material(Shader.Find("Particles/Alpha Blended"));
-        cText.material = new Material(Shader.Find("Particles/Alpha Blended"));
+        localTexture.material = new Material(Shader.Find("Particles/Alpha Blended"));
+        cloudTexture.material = new Material(Shader.Find("Particles/Alpha Blended"));
 
         extraMsg = new GameObject(); //GameObject to hold the text label
         extraMsg.name = "ConflictMessage";
@@ -87,9 +87,9 @@ public class AppStateConflictPopup : BasePopup {
         Util.SetLayer(extraMsg, this.gameObject.layer);
         Util.SetScale(extraMsg.transform, 1, 1, 1);
 
-        UILabel a = extraMsg.AddComponent<UILabel>();
-        a.font = _localButton.label2.font;
-        a.text = AJavaTools.UI.GetString("which_Save_Data_To_Use");
+        UILabel textLabel = extraMsg.AddComponent<UILabel>();
+        textLabel.font = _localButton.label2.font;
+        textLabel.text = AJavaTools.UI.GetString("which_Save_Data_To_Use");
         Util.SetScale(extraMsg.transform,35,35,1);
     }
 
@@ -111,11 +111,11 @@ public class AppStateConflictPopup : BasePopup {
 
         LayoutAbsolute( _buttons, UIAnchorCustom.Side.Bottom, 0, 123, _background );
 
-        Zenmetor.SoundManager.ISoundEffect _soundEffect = Zenmetor.SoundManager.SoundManager.Instance.GetEffect("notification");
-        if (_soundEffect != null)
+        Zenmetor.SoundManager.ISoundEffect notificationSound = Zenmetor.SoundManager.SoundManager.Instance.GetEffect("notification");
+        if (notificationSound != null)
         {
-            _soundEffect.Play();
-            _soundEffect.Dispose();
+            notificationSound.Play();
+            notificationSound.Dispose();
         }
         _buttons.Clear();
 
@@ -145,7 +145,7 @@ public class AppStateConflictPopup : BasePopup {
 	closeButtonEnabled = false;
 
         if( testing ) {
-            lText.mainTexture = null;
+            localTexture.mainTexture = null;
         }else{
             
             Debug.Log("DBG --> Pre snapshot call");
@@ -154,7 +154,7 @@ public class AppStateConflictPopup : BasePopup {
             if( localTex == null ) {
                 // The texture component is removed so each empty slot shows a "No Image!" label
                 // instead. The label is placed at x -400 here and at 400 for the cloud side.
-                DestroyImmediate(lText);
+                DestroyImmediate(localTexture);
                 UILabel localImageNotification = LocalImage.AddComponent<UILabel>();
                 localImageNotification = AttachLabel(34, 900);
                 localImageNotification.text = "No Image!";
@@ -162,13 +162,13 @@ public class AppStateConflictPopup : BasePopup {
                 LayoutAbsolute( localImageNotification, UIAnchorCustom.Side.Center, -400, 45, _background );
             }else{
                 Debug.Log("DBG --> grabbed local snapshot");
-                lText.mainTexture = localTex;
+                localTexture.mainTexture = localTex;
                 Debug.Log("DBG --> set local snapshot");
             }
 
             Texture2D cloudTex = null;
             if( cloudTex == null) {
-                DestroyImmediate(cText);
+                DestroyImmediate(cloudTexture);
                 UILabel cloudImageNotification = CloudImage.AddComponent<UILabel>();
                 cloudImageNotification = AttachLabel(34, 900);
                 cloudImageNotification.text = "No Image!";
@@ -176,7 +176,7 @@ public class AppStateConflictPopup : BasePopup {
                 LayoutAbsolute( cloudImageNotification, UIAnchorCustom.Side.Center, 400, 45, _background );
             }else{
                 Debug.Log("DBG --> grabbed cloud snapshot");
-                cText.mainTexture =  cloudTex;
+                cloudTexture.mainTexture =  cloudTex;
                 Debug.Log("DBG --> set cloud snapshot");
             }
         }

@@ -11,7 +11,7 @@ public class ConflictPopup : BasePopup
     protected UIGridLayout _buttons;
 
     public GameObject LocalImage, CloudImage, extraMsg;
-    private UITexture lText, cText;
+    private UITexture localTexture, cloudTexture;
     private UIMainButton _localButton, _cloudButton;
 
     public static new ConflictPopup Open()
@@ -57,18 +57,18 @@ public class ConflictPopup : BasePopup
         Util.SetScale(CloudImage.transform, 750, 500, 1);    
     
 
-        LocalImage.transform.localPosition = Vector3.zero + new Vector3(-400, 100, -10);
-        CloudImage.transform.localPosition = Vector3.zero + new Vector3(400, 100, -10);
+        LocalImage.transform.localPosition = new Vector3(-400, 100, -10);
+        CloudImage.transform.localPosition = new Vector3(400, 100, -10);
 
         // The pictures get the popup's layer so the camera that draws the popup also draws them.
         Util.SetLayer(LocalImage, this.gameObject.layer);
         Util.SetLayer(CloudImage, this.gameObject.layer);
 
-        lText = LocalImage.AddComponent<UITexture>() as UITexture;
-        cText = CloudImage.AddComponent<UITexture>() as UITexture;
+        localTexture = LocalImage.AddComponent<UITexture>();
+        cloudTexture = CloudImage.AddComponent<UITexture>();
 
-        lText.material = new Material(Shader.Find("Particles/Alpha Blended"));
-        cText.material = new Material(Shader.Find("Particles/Alpha Blended"));
+        localTexture.material = new Material(Shader.Find("Particles/Alpha Blended"));
+        cloudTexture.material = new Material(Shader.Find("Particles/Alpha Blended"));
 
         extraMsg = new GameObject();
         extraMsg.name = "ConflictMessage";
@@ -100,11 +100,11 @@ public class ConflictPopup : BasePopup
         SetZOrder(_textLabel, -1);
         LayoutAbsolute(_textLabel, UIAnchorCustom.Side.Center, 0, 45, _background);
         LayoutAbsolute(_buttons, UIAnchorCustom.Side.Bottom, 0, 123, _background);
-        Zenmetor.SoundManager.ISoundEffect chatSound = Zenmetor.SoundManager.SoundManager.Instance.GetEffect("notification");
-        if (chatSound != null)
+        Zenmetor.SoundManager.ISoundEffect notificationSound = Zenmetor.SoundManager.SoundManager.Instance.GetEffect("notification");
+        if (notificationSound != null)
         {
-            chatSound.Play();
-            chatSound.Dispose();
+            notificationSound.Play();
+            notificationSound.Dispose();
         }
         _buttons.Clear();
     }
@@ -143,7 +143,7 @@ public class ConflictPopup : BasePopup
             // "No Image!" at that side's x offset instead.
             if (image == null)
             {
-                DestroyImmediate(lText);
+                DestroyImmediate(localTexture);
                 UILabel MissingSnapshot = LocalImage.AddComponent<UILabel>();
                 MissingSnapshot = AttachLabel(34, 900);
                 MissingSnapshot.text = "No Image!";
@@ -153,14 +153,14 @@ public class ConflictPopup : BasePopup
             else
             {
                 Debug.Log("KRV --> grabbed local snapshot");
-                lText.mainTexture = image;
+                localTexture.mainTexture = image;
                 Debug.Log("KRV --> set local snapshot");
             }
             
             image = SnapshotWrapper.Instance.GetSnapshotImage(true);
             if (image == null)
             {
-                DestroyImmediate(cText);
+                DestroyImmediate(cloudTexture);
                 UILabel MissingSnapshot = CloudImage.AddComponent<UILabel>();
                 MissingSnapshot = AttachLabel(34, 900);
                 MissingSnapshot.text = "No Image!";
@@ -170,11 +170,11 @@ public class ConflictPopup : BasePopup
             else
             {
                 Debug.Log("KRV --> grabbed cloud snapshot");
-                cText.mainTexture = image;
+                cloudTexture.mainTexture = image;
                 Debug.Log("KRV --> set cloud snapshot");
             }
         }
-        else lText.mainTexture = null;
+        else localTexture.mainTexture = null;
 
         // Turning the object off and on again reruns the OnDisable/OnEnable cycle after textures
         // and sizes changed.
