@@ -106,7 +106,7 @@ public class Chicken: Character, IShooter
 
 		this._animatorHelper.secondLayerWeight = 1.0f;
 
-		var t = new Dictionary<string, string>
+		var weaponsByMount = new Dictionary<string, string>
 		{
 			{ "Machinegun", "ChickenMachinegun" },
 			{ "CannonLeft", "ChickenCannon" },
@@ -115,7 +115,7 @@ public class Chicken: Character, IShooter
 			{ "RocketLauncherRight", "ChickenRocketLauncher" }
 		};
 			
-		foreach (var kvp in t)
+		foreach (var kvp in weaponsByMount)
 		{
 			var pos = kvp.Key;
 			var name = kvp.Value;
@@ -257,9 +257,9 @@ public class Chicken: Character, IShooter
 				this._animator.enabled = false;
 				this.enabled = false;
 
-				this.Dissolve<MeshRenderer>(1.0f, delay: ChickenDisappearanceDelay, color: Util.ColorFromBytes(198, 107, 255, 0));
-				this.DisappearanceTimeAtLeast(4.5f);
-				state.duration = 4.5f;
+				this.Dissolve<MeshRenderer>(ChickenDisappearanceTime, delay: ChickenDisappearanceDelay, color: Util.ColorFromBytes(198, 107, 255, 0));
+				this.DisappearanceTimeAtLeast(ChickenDisappearanceDelay + ChickenDisappearanceTime);
+				state.duration = ChickenDisappearanceDelay + ChickenDisappearanceTime;
 			}
 
 			else
@@ -537,7 +537,7 @@ public class Chicken: Character, IShooter
 			Visual.UpdateLaser(this._laserGunL, state is Chicken.PreShoot && this._useLaserAiming && this._selectedWeapon == Chicken.Shoot.With.Cannon, state.progress, ShootingTo());
 		}
 
-		if (this._laserRocket != null)
+		if (this._laserGunR != null)
 		{
 			Visual.UpdateLaser(this._laserGunR, state is Chicken.PreShoot && this._useLaserAiming && this._selectedWeapon == Chicken.Shoot.With.Cannon, state.progress, ShootingTo());
 		}
@@ -677,7 +677,7 @@ public class Chicken: Character, IShooter
 			var cs = new List<Collider>();
 			foreach (var c in this.colliders)
 			{
-				var space = false;
+				var candidate = false;
 			
 				// A non-empty ignore list takes precedence; the only list is used only when the
 				// ignore list is empty.
@@ -693,7 +693,7 @@ public class Chicken: Character, IShooter
 						}
 					}
 
-					space = !ignore;
+					candidate = !ignore;
 				}
 				else if (onlyBones.Length > 0)
 				{
@@ -707,10 +707,10 @@ public class Chicken: Character, IShooter
 						}
 					}
 
-					space = only;
+					candidate = only;
 				}
 
-				if (space)
+				if (candidate)
 				{
 					cs.Add(c);
 				}
