@@ -61,17 +61,17 @@ public class Data : MonoBehaviourExt
     {
         // Registers every ConsumableData subclass in the assembly as an allowed item type of the
         // consumables array, so XML elements for derived types deserialize into those types.
-        var override1 = new XmlAttributes();
+        var itemTypes = new XmlAttributes();
         var assembly = typeof(ConsumableData).Assembly;
-        foreach (var x in assembly.GetTypes())
+        foreach (var type in assembly.GetTypes())
         {
-            if (x.IsSubclassOf(typeof(ConsumableData)))
+            if (type.IsSubclassOf(typeof(ConsumableData)))
             {
-                override1.XmlArrayItems.Add(new XmlArrayItemAttribute(x));
+                itemTypes.XmlArrayItems.Add(new XmlArrayItemAttribute(type));
             }
         }
         var overrides = new XmlAttributeOverrides();
-        overrides.Add(typeof(ConsumablesData), "consumables", override1);
+        overrides.Add(typeof(ConsumablesData), "consumables", itemTypes);
         ConsumablesData configData = new ConsumablesData();
         ConfigsToData.LoadFromXml(ref configData, "Consumables.xml", overrides);
         foreach (var consumable in configData.consumables)

@@ -27,7 +27,7 @@ public class LightProbeSampler {
     static Vector4 _vB = Vector4.zero;
     static float _vC = 0;
 
-    static Vector3 _sample = Vector4.zero;
+    static Vector3 _sample = Vector3.zero;
     static Color _result = Color.black;
     
     static float SqrtPI = Mathf.Sqrt(Mathf.PI);
