@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Zenmetor.VideoAds.Internal;
 
-public class EngineJobsTests : GameTest
+public class EngineHelperTests : GameTest
 {
     static float[] Probe(float[] constant, float[] linearX = null, float[] squareZX = null)
     {
